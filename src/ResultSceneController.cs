@@ -32,6 +32,7 @@ public class ResultSceneController : MonoBehaviour
     }
     void ReportScore(int resultScore)
     {
+        Social.ReportScore(resultScore, "score", success => {});
     }
     void RateThisGame()
     {
