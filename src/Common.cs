@@ -3,10 +3,16 @@ using UnityEngine.iOS;
 
 public static class Common
 {
+	static float reviewStartTime;
+
 	/// <summary>
-	/// The play time carries on from the "reviewTime" that the last result saved.
+	/// Runs on the first call, at launch: the play time carries on from the "reviewTime" that the
+	/// last result saved.
 	/// </summary>
-	static float reviewStartTime = Time.time - PlayerPrefs.GetFloat("reviewTime", 0);
+	static Common()
+	{
+		reviewStartTime = Time.time - PlayerPrefs.GetFloat("reviewTime", 0);
+	}
 
 	public static void SetBanner(bool isShow)
 	{
