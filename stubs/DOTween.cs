@@ -20,16 +20,8 @@ namespace DG.Tweening
 			this.apply = apply;
 			running.Add(this);
 		}
-		public Tweener OnUpdate(Action action)
-		{
-			onUpdate = action;
-			return this;
-		}
-		public Tweener OnComplete(Action action)
-		{
-			onComplete = action;
-			return this;
-		}
+		public Tweener OnUpdate(Action action) { onUpdate = action; return this; }
+		public Tweener OnComplete(Action action) { onComplete = action; return this; }
 
 		/// <summary>The engine calls this once a frame.</summary>
 		internal static void StepAll()

@@ -40,7 +40,7 @@ namespace UnityEngine
 		public static Vector3 operator *(float f, Vector3 a) => a * f;
 	}
 
-	/// <summary>Only the angle about z, in degrees.</summary>
+	/// <summary>Only the angle about z.</summary>
 	public struct Quaternion
 	{
 		internal float z;
@@ -66,28 +66,13 @@ namespace UnityEngine
 	}
 
 	/// <summary>The host sets deltaTime; each frame adds it to time.</summary>
-	public static class Time
-	{
-		public static float deltaTime, time;
-	}
+	public static class Time { public static float deltaTime, time; }
+	/// <summary>The host sets the size.</summary>
+	public static class Screen { public static int width = 1080, height = 1920; }
+	public static class Application { public static int targetFrameRate; }
+	public static class Debug { public static void Log(object message) => Console.WriteLine(message); }
 
-	/// <summary>The host sets the size in pixels.</summary>
-	public static class Screen
-	{
-		public static int width = 1080, height = 1920;
-	}
-
-	public static class Application
-	{
-		public static int targetFrameRate;
-	}
-
-	public static class Debug
-	{
-		public static void Log(object message) => Console.WriteLine(message);
-	}
-
-	/// <summary>The host sets these for one frame (a tap is mouse button 0 going down); the frame clears them.</summary>
+	/// <summary>The host sets these for one frame (a tap is mouse button 0 going down).</summary>
 	public static class Input
 	{
 		public static bool tap, space;
@@ -97,7 +82,7 @@ namespace UnityEngine
 		public static float GetAxis(string axisName) => axisName == "Horizontal" ? horizontal : 0;
 	}
 
-	/// <summary>Values kept in memory and written by Save to the file at path, which is read back on first use.</summary>
+	/// <summary>Save writes the values to the file at path, which is read back on first use.</summary>
 	public static class PlayerPrefs
 	{
 		static string file = "playerprefs.txt";
@@ -106,11 +91,11 @@ namespace UnityEngine
 		static Dictionary<string, string> Values => values ??= File.Exists(file)
 			? File.ReadAllLines(file).Select(line => line.Split('=', 2)).ToDictionary(pair => pair[0], pair => pair[1])
 			: new Dictionary<string, string>();
-		public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? int.Parse(v) : defaultValue;
 		public static float GetFloat(string key, float defaultValue = 0) =>
 			Values.TryGetValue(key, out var v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
-		public static void SetInt(string key, int value) => Values[key] = value.ToString(CultureInfo.InvariantCulture);
+		public static int GetInt(string key, int defaultValue = 0) => (int)GetFloat(key, defaultValue);
 		public static void SetFloat(string key, float value) => Values[key] = value.ToString(CultureInfo.InvariantCulture);
+		public static void SetInt(string key, int value) => SetFloat(key, value);
 		public static void Save() => File.WriteAllLines(file, Values.Select(pair => pair.Key + "=" + pair.Value));
 	}
 
@@ -127,7 +112,7 @@ namespace UnityEngine
 
 	public class Object
 	{
-		/// <summary>Copies the original's components and children; the copy is active and awake.</summary>
+		/// <summary>The copy is active and awake.</summary>
 		public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent = null)
 		{
 			var copy = original.Copy();
@@ -137,9 +122,7 @@ namespace UnityEngine
 			Engine.Wake();
 			return copy;
 		}
-		/// <summary>The object and its children stop at once and go at the end of the frame.</summary>
 		public static void Destroy(GameObject obj) => obj.destroyed = true;
-		/// <summary>The components of type T on active objects.</summary>
 		public static T[] FindObjectsOfType<T>() => Engine.objects.Where(o => o.Live).SelectMany(o => o.components.OfType<T>()).ToArray();
 	}
 
@@ -163,7 +146,6 @@ namespace UnityEngine
 			return component;
 		}
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-		/// <summary>The host keeps prefabs inactive.</summary>
 		public void SetActive(bool value) => active = value;
 		internal bool Live => active && !destroyed && (transform.parent?.gameObject.Live ?? true);
 		internal bool Gone => destroyed || (transform.parent?.gameObject.Gone ?? false);
@@ -240,11 +222,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Behaviour : Component
-	{
-		public bool enabled = true;
-	}
-
+	public class Behaviour : Component { public bool enabled = true; }
 	public class Canvas : Behaviour { }
 
 	public class Camera : Behaviour
@@ -256,7 +234,7 @@ namespace UnityEngine
 	public class WaitForSeconds
 	{
 		internal readonly float seconds;
-		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+		public WaitForSeconds(float seconds) => this.seconds = seconds;
 	}
 
 	/// <summary>Awake, Start and Update are the scripts' own methods, found by name.</summary>
@@ -273,7 +251,6 @@ namespace UnityEngine
 	{
 		float velocityXMultiplier = 1;
 		public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule { system = this };
-		/// <summary>A handle: setting it changes the system.</summary>
 		public struct VelocityOverLifetimeModule
 		{
 			internal ParticleSystem system;
@@ -281,15 +258,8 @@ namespace UnityEngine
 		}
 	}
 
-	public class BoxCollider2D : Component
-	{
-		public Vector2 size = new Vector2(1, 1);
-	}
-
-	public class BoxCollider : Component
-	{
-		public Vector3 size = new Vector3(1, 1, 1);
-	}
+	public class BoxCollider2D : Component { public Vector2 size = new Vector2(1, 1); }
+	public class BoxCollider : Component { public Vector3 size = new Vector3(1, 1, 1); }
 
 	/// <summary>Keeps the velocity that scripts set and add to; it doesn't move the body.</summary>
 	public class Rigidbody : Component
@@ -307,23 +277,21 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		/// <summary>Only distance 0 is used: an overlap test of the circle against the box colliders.</summary>
+		/// <summary>Only distance 0 is used: an overlap test against the boxes.</summary>
 		public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance)
 		{
 			foreach (var box in Object.FindObjectsOfType<BoxCollider2D>())
 			{
 				Vector2 center = box.transform.position;
-				float nearX = Math.Clamp(origin.x, center.x - box.size.x / 2, center.x + box.size.x / 2);
-				float nearY = Math.Clamp(origin.y, center.y - box.size.y / 2, center.y + box.size.y / 2);
-				float dx = origin.x - nearX, dy = origin.y - nearY, gap = MathF.Sqrt(dx * dx + dy * dy);
+				float dx = Physics.Outside(origin.x, center.x, box.size.x), dy = Physics.Outside(origin.y, center.y, box.size.y);
+				float gap = MathF.Sqrt(dx * dx + dy * dy);
 				if (gap > radius)
 					continue;
-				// Inside the box the normal points from its center instead.
-				if (gap == 0)
+				if (gap == 0) // inside: the normal points from the center
 				{
 					dx = origin.x - center.x;
 					dy = origin.y - center.y;
-					gap = MathF.Max(MathF.Sqrt(dx * dx + dy * dy), 1e-6f);
+					gap = MathF.Sqrt(dx * dx + dy * dy) + 1e-6f;
 				}
 				return new RaycastHit2D { transform = box.transform, normal = new Vector2(dx / gap, dy / gap) };
 			}
@@ -336,14 +304,13 @@ namespace UnityEngine
 		public static bool CheckSphere(Vector3 position, float radius, int layerMask) =>
 			Object.FindObjectsOfType<BoxCollider>().Any(box =>
 			{
-				if ((layerMask & 1 << box.gameObject.layer) == 0)
-					return false;
-				Vector3 c = box.transform.position, h = box.size * 0.5f;
-				float dx = position.x - Math.Clamp(position.x, c.x - h.x, c.x + h.x);
-				float dy = position.y - Math.Clamp(position.y, c.y - h.y, c.y + h.y);
-				float dz = position.z - Math.Clamp(position.z, c.z - h.z, c.z + h.z);
-				return dx * dx + dy * dy + dz * dz <= radius * radius;
+				Vector3 c = box.transform.position;
+				float dx = Outside(position.x, c.x, box.size.x), dy = Outside(position.y, c.y, box.size.y), dz = Outside(position.z, c.z, box.size.z);
+				return (layerMask & 1 << box.gameObject.layer) != 0 && dx * dx + dy * dy + dz * dz <= radius * radius;
 			});
+
+		/// <summary>How far p lies beyond a box's side on one axis.</summary>
+		internal static float Outside(float p, float center, float size) => p - Math.Clamp(p, center - size / 2, center + size / 2);
 	}
 
 	/// <summary>The engine's loop: the host calls Frame once a frame.</summary>
@@ -361,7 +328,7 @@ namespace UnityEngine
 		static readonly List<(string name, LoadSceneMode mode)> loads = new List<(string, LoadSceneMode)>();
 		static bool inFrame;
 
-		/// <summary>Updates the scripts, then the coroutines and tweens; destroys and scene loads complete at the end.</summary>
+		/// <summary>Scripts, then coroutines and tweens; destroys and scene loads complete at the end.</summary>
 		public static void Frame()
 		{
 			inFrame = true;
@@ -421,7 +388,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Awake for every script on an active object that hasn't had it.</summary>
 		internal static void Wake()
 		{
 			foreach (var behaviour in Object.FindObjectsOfType<MonoBehaviour>())
@@ -445,10 +411,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-	public class Text : Behaviour
-	{
-		public string text = "";
-	}
+	public class Text : Behaviour { public string text = ""; }
 }
 
 namespace UnityEngine.SceneManagement
