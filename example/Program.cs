@@ -107,7 +107,9 @@ public static class Scenes
 		var shown = Object.FindObjectsOfType<Text>().Where(text => text.enabled).Select(text => text.text.Replace('\n', ' '));
 		var player = Object.FindObjectsOfType<PlayerController>().FirstOrDefault()?.transform;
 		var camera = Camera.main;
+		var sets = Object.FindObjectsOfType<BlockGenerator>()[0].transform;
 		return string.Join(" | ", shown)
+			+ $" | blocks a set {string.Join(" ", Enumerable.Range(0, sets.childCount).Select(i => sets.GetChild(i).childCount))}"
 			+ (player == null ? "" : $" | player ({player.position.x:0.00}, {player.position.y:0.00}) {player.eulerAngles.z:0}°")
 			+ $" | camera y {camera.transform.position.y:0.00} size {camera.orthographicSize}"
 			+ $" | banner {(AdBanner.shown ? "shown" : "hidden")} | reviews {Device.reviewRequests}"
