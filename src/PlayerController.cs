@@ -120,7 +120,7 @@ public class PlayerController : MonoBehaviour
 	}
 	void StartTackle()
 	{
-		velocity.y = moveSpeed;
+		velocity = new Vector2(0, moveSpeed);
 		boundDirX = 0.0f;
 	}
 	void StartBound()

@@ -144,9 +144,13 @@ public class GameTests
 		Frames(5);
 		Tap();
 		Tap();
-		Frames(19);
+		Frames(13);
 		Tap();
-		Frames(25);
+		var player = Find<PlayerController>().transform;
+		var from = player.position;
+		Engine.Frame();
+		Assert.Equal(player.eulerAngles.z, Vector2.SignedAngle(Vector2.up, player.position - from), 3);
+		Frames(24);
 		Assert.Equal(2, ui.GetScore());
 		Assert.Equal(7, Find<BlockGenerator>().transform.childCount);
 		ui.SetScore(10);
