@@ -34,11 +34,11 @@ public class GameController : MonoBehaviour {
     {
         scoreText.enabled = false;
         tapToTackleText.enabled = false;
-        var editor = Camera.main.transform;
+        var cameraTransform = Camera.main.transform;
         // The title canvas moves onto the camera and is parented to it, so it stays in view under
         // the Result scene loaded on top.
-        titleCanvas.transform.position = new Vector3(editor.position.x, editor.position.y, titleCanvas.transform.position.z);
-        titleCanvas.transform.SetParent(editor);
+        titleCanvas.transform.position = new Vector3(cameraTransform.position.x, cameraTransform.position.y, titleCanvas.transform.position.z);
+        titleCanvas.transform.SetParent(cameraTransform);
         SceneManager.LoadScene("Result", LoadSceneMode.Additive);
         // Cleared so the Result scene loads only once per run.
         GameController.isGameOverMoment = false;
