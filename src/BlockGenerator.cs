@@ -102,7 +102,7 @@ public class BlockGenerator : MonoBehaviour
 			}
 			// With firstProbabilityTopIndex 4 at index 4, heading for 0 gives (0 - 4) / 5 = -0.8
 			// per step.
-			toTargetSpeed = (float)(targetProbabilityIndex - probabilityIndexF) / (firstProbabilityTopIndex+1);
+			toTargetSpeed = (targetProbabilityIndex - probabilityIndexF) / (firstProbabilityTopIndex+1);
 		}
 		int NoisedProbabilityIndexInt()
 		{
